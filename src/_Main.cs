@@ -717,6 +717,7 @@ public class _Main : MonoBehaviour
                 if (tmp != null)
                 {
                     Lang.Tutorial(tmp, curLevel, i + 1);
+                    txtTutorial[i] = tmp;
                 }
             }
         }
