@@ -24,14 +24,19 @@ public abstract class GameTest : IDisposable
 			.Where(f => !f.IsLiteral && !f.IsInitOnly);
 		if (statics == null)
 			statics = fields.ToDictionary(f => f, f => Copy(f.GetValue(null)));
-		else
-			foreach (var s in statics)
-				s.Key.SetValue(null, Copy(s.Value));
 		Host.BuildList = new[] { "_MainMenu" }.Concat(Enumerable.Range(1, 50).Select(i => "L" + i.ToString("00"))).Concat(new[] { "L888" }).ToArray();
 		Host.SceneProvider = name => Path.Combine(AppContext.BaseDirectory, "Scenes", (name == "_MainMenu" || name == "L888" ? name : "Level") + ".txt");
 		Host.PrefsPath = prefs;
-		Host.Reset();
+		Restart();
 		Console.SetOut(log);
+	}
+
+	// A new run of the program: the game's statics as at start-up and a fresh engine on the same prefs file.
+	protected static void Restart()
+	{
+		foreach (var s in statics)
+			s.Key.SetValue(null, Copy(s.Value));
+		Host.Reset();
 	}
 
 	static object Copy(object o)

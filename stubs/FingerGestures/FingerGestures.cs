@@ -30,7 +30,6 @@ public class FingerGestures : MonoBehaviour
 				if ((p - start).magnitude >= DragThreshold)
 				{
 					dragging = true;
-					last = p;
 					Prune();
 					if (OnFingerDragBegin != null)
 						OnFingerDragBegin(0, p, start);

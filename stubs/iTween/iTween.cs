@@ -117,7 +117,7 @@ public class iTween : MonoBehaviour
 
 	void Update()
 	{
-		if (stopped)
+		if (stopped || args == null)
 			return;
 		if (delay > 0)
 		{

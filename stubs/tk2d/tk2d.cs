@@ -28,10 +28,16 @@ public class tk2dTextMesh : MonoBehaviour
 	public Vector3 scale = Vector3.one;
 	string committed;
 
-	// The text on screen: the last committed text, or the text the object was made with.
+	// The text on screen: the last committed text (the text it was made with until then).
 	public string Shown
 	{
 		get { return committed ?? text; }
+	}
+
+	void Awake()
+	{
+		if (committed == null)
+			committed = text;
 	}
 
 	public void Commit()
