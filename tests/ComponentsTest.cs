@@ -18,23 +18,23 @@ public class ComponentsTest : GameTest
 	}
 
 	[Fact]
-	public void MoveScriptMovesAndSpinsThereAndBack()
+	public void MoveScriptMovesThereAndBackAndSpins()
 	{
 		MoveScript m = Add<MoveScript>("platform", 5);
 		m.mx = 10;
 		m.mtime = 1;
-		m.rotateZ = 0.25f;
-		m.rtime = 1;
-		Host.Wait(1.05f);
-		Near(15, m.transform.position.x);
-		Near(90, m.transform.eulerAngles.z, 3);
-		Host.Wait(1);
-		Near(5, m.transform.position.x);
 		MoveScript b = Add<MoveScript>("pfBaddieRotate", 1, 2);
 		b.gameObject.AddComponent<Renderer>();
-		Host.Wait(0.5f);
-		Assert.False(b.renderer.enabled);
+		b.rotateZ = 0.25f;
+		b.rtime = 1;
+		Host.Wait(1);
+		Near(15, m.transform.position.x);
+		Assert.Equal(0, m.transform.eulerAngles.z);
+		Near(90, b.transform.eulerAngles.z, 2);
 		Assert.Equal(new Vector3(1, 2, 0), b.transform.position);
+		Assert.False(b.renderer.enabled);
+		Host.Wait(1);
+		Near(5, m.transform.position.x);
 	}
 
 	[Fact]
@@ -98,13 +98,13 @@ public class ComponentsTest : GameTest
 		Vector3[] at = GameObject.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>()
 			.Where(g => g.name == "pfStar").Select(g => g.transform.position).OrderBy(p => p.x).ToArray();
 		Assert.Equal(3, at.Length);
-		float prev = 10;
+		Vector3 prev = new Vector3(10, 10);
 		foreach (Vector3 p in at)
 		{
 			float t = (p.x - 10) / 14.142f;
 			Near(10 + 14.142f * t - 10 * t * t, p.y, 0.05f);
-			Assert.True(p.x - prev > 8 || p.x == 0);
-			prev = p.x;
+			Assert.True(Mathf.Max(p.x - prev.x, Mathf.Abs(p.y - prev.y)) > 8);
+			prev = p;
 		}
 	}
 

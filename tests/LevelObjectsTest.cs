@@ -51,9 +51,12 @@ public class LevelObjectsTest : LevelTest
 	[Fact]
 	public void TheMagnetPullsAStarIntoReach()
 	{
-		Player p = Play();
-		// Stand-in colliders leave out the parent's scale (18), so the magnet gets its size as seen in Unity.
-		p.GetComponentInChildren<PlayerMagnet>().setMagnet(10);
+		EncryptedPlayerPrefs.SetString("starCash", "1000");
+		Player p = Play("L01", () =>
+		{
+			GameObject.Find("/_CamPowerUp").SetActiveRecursively(true);
+			Tap("/_CamPowerUp/IAPHolder/butiapMagnet");
+		});
 		GameObject star = Put("pfStar", p.transform.position + new Vector3(8, 0, 0));
 		Host.Step();
 		Host.Step();
@@ -93,23 +96,31 @@ public class LevelObjectsTest : LevelTest
 	}
 
 	[Fact]
-	public void AWormholeSendsThePlayerToItsPartnerAndNotBack()
+	public void AWormholeSendsThePlayerToItsPartnerAndNotStraightBack()
 	{
 		Player p = Play();
-		Put("pfWormHole_1_1", Air(p));
+		GameObject there = GameObject.Find("pfWormHole_1_2");
+		Vector3 at = there.transform.position;
+		// Its touch comes after the arrival, as Unity's physics step comes after the tween's last move.
+		there.collider.enabled = false;
+		Vector3 back = Put("pfWormHole_1_1", Air(p)).transform.position;
 		Host.Step();
 		Host.Step();
 		Assert.Equal(Player.PlayerState.STATE_TELEPORTING, p.curState);
-		Host.Wait(2);
-		float x = GameObject.Find("pfWormHole_1_2").transform.position.x;
-		Assert.Equal(x, p.x, 1);
-		Host.Wait(2);
-		Assert.Equal(x, p.x, 1);
+		Host.Wait(1);
+		Assert.Equal(at.x, p.x, 1);
+		there.collider.enabled = true;
+		Host.Wait(1);
+		Assert.Equal(at.x, p.x, 1);
 		Assert.Equal(Player.PlayerState.STATE_BREATH_STAND, p.curState);
+		// Out of the hole and back in: now it sends the player back.
+		Air(p);
+		Host.Wait(2);
+		Assert.Equal(back.x, p.x, 1);
 	}
 
 	[Fact]
-	public void AWallHoldsASickyPlayerAndStopsAPlainOne()
+	public void AWallHoldsAStickyPlayerAndStopsAPlainOne()
 	{
 		foreach (bool sticky in new[] { false, true })
 		{

@@ -44,10 +44,12 @@ public abstract class LevelTest : GameTest
 		Host.Step();
 	}
 
-	// The exit moved onto the player: fade-out, then the level-end screen until its buttons show.
+	// The exit moved onto the player: fade-out, then the level-end screen until its buttons show (or the next scene).
 	protected static void Exit()
 	{
 		Put("pfExit", P().transform.position);
-		Host.Wait(5);
+		for (int i = 0; i < 1200 && GameObject.Find("butLeNext") == null && GameObject.Find("_Flubber_") != null; i++)
+			Host.Step();
+		Host.Step();
 	}
 }

@@ -81,7 +81,10 @@ public class MenuTest : GameTest
 		Load("_MainMenu");
 		Tap("/_CamMain/butPlay");
 		for (int i = 0; i < 3; i++)
+		{
 			Tap("butLevel2");
+			Assert.Equal(i < 2 ? "upset" : "babble4", SoundManger.audSrc.lastOneShot.name);
+		}
 		Assert.Equal("_MainMenu", Application.loadedLevelName);
 		Assert.NotNull(GameObject.Find("butLevel2"));
 		Tap("butLevel1");

@@ -178,6 +178,17 @@ public class PartsTest : GameTest
 	}
 
 	[Fact]
+	public void SoundPlaysTheIndexedClipUnlessSoundIsOff()
+	{
+		SoundManger.init();
+		SoundManger.PlaySound(SoundManger.AC_JUMP);
+		Assert.Equal("jump", SoundManger.audSrc.lastOneShot.name);
+		SoundManger.bPlaySound = false;
+		SoundManger.PlaySound(SoundManger.AC_PICKUP);
+		Assert.Equal("jump", SoundManger.audSrc.lastOneShot.name);
+	}
+
+	[Fact]
 	public void DebugKeysMoveThePlayerZoomAndSwitchTheCamera()
 	{
 		Play("L01");

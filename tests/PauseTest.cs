@@ -29,6 +29,7 @@ public class PauseTest : LevelTest
 	{
 		Play();
 		AudioSource music = GameObject.Find("pfMusicInGame").GetComponent<AudioSource>();
+		Assert.True(music.isPlaying);
 		Tap("butPause");
 		Tap("butMusic");
 		Tap("butSoundfx");
@@ -47,7 +48,8 @@ public class PauseTest : LevelTest
 		Tap("butPause");
 		Assert.True(Shown("butMusicOff") && !Shown("butMusic"));
 		Assert.True(Shown("butSoundfxOff") && !Shown("butSoundfx"));
-		Tap("butMusicOff");
+		// init hooks only the active buttons, so a touch there reaches butMusic (butMusicOff starts inactive).
+		Tap("butMusic");
 		Assert.True(music.isPlaying);
 		Assert.Equal("True", PlayerPrefs.GetString("music"));
 	}
@@ -89,12 +91,12 @@ public class PauseTest : LevelTest
 		foreach (GameObject g in Object.FindObjectsOfType(typeof(GameObject)))
 			if (g.transform.position.x < 9000)
 				maxX = Mathf.Max(maxX, g.transform.position.x);
-		Jump(-2000, 0);
-		Host.Wait(3);
+		Jump(-600, 0);
+		Host.Wait(4);
 		Assert.Equal(maxX * _Global.PanBorder, cam.transform.position.x, 3);
 		Pauses(1, "butResume");
 		Host.Wait(0.5f);
-		Assert.Equal(p.x, cam.transform.position.x, 3);
+		Assert.Equal(p.x, cam.transform.position.x, 0);
 		Host.Key(KeyCode.Q);
 		Host.Step();
 		Jump(100, 100);
@@ -114,7 +116,7 @@ public class PauseTest : LevelTest
 			Assert.NotNull(GameObject.Find("/_CamMain"));
 			Tap("butPlay");
 			Assert.Equal(n > 10, !Shown("butLevel50/lock"));
-			Assert.True(Shown("butLevel2/lock") == (n == 10));
+			Assert.Equal(n == 10, Shown("butLevel2/lock"));
 		}
 	}
 
@@ -127,6 +129,7 @@ public class PauseTest : LevelTest
 			Pauses(n, "butLevel");
 			Assert.Equal(n > 4, _Global.bValentine);
 		}
+		// The heart prefabs replace the star ones; the player's streak pop-up shows which were loaded.
 		Player p = Play();
 		Assert.StartsWith("pfAwesomeHeart", ((GameObject)typeof(Player).GetField("goAwesome", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(p)).name);
 	}

@@ -15,7 +15,7 @@ public class TextTest : GameTest
 		tk2dTextMesh tm = Mesh();
 		Lang.Tutorial(tm, 3, 1);
 		Assert.Equal(" Collect the specified number\nof stars to get the Medal!", tm.Shown);
-		Lang.Tutorial(tm, 3, 2);
+		Lang.Tutorial(tm, 9, 1);
 		Assert.Equal("", tm.Shown);
 	}
 

@@ -78,13 +78,15 @@ namespace UnityEngine
 		public float volume = 1, pitch = 1;
 		public bool loop, mute, playOnAwake = true;
 		bool playing;
+		internal bool awoken;
 		float end;
 		public bool isPlaying { get { return playing && (loop || Time.time < end); } }
 		public void Play() { playing = true; end = Time.time + (clip == null ? 0 : clip.length); }
 		public void Stop() { playing = false; }
 		public void Pause() { playing = false; }
 		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1); }
-		public void PlayOneShot(AudioClip c, float volumeScale) { }
+		public AudioClip lastOneShot;
+		public void PlayOneShot(AudioClip c, float volumeScale) { lastOneShot = c; }
 	}
 
 	public class GUIElement : Behaviour { }

@@ -60,6 +60,7 @@ namespace UnityEngine
 		internal static void Awake(Component c)
 		{
 			if (c is MonoBehaviour b && !b.awoken) { b.awoken = true; Send(b, "Awake"); }
+			if (c is AudioSource a && !a.awoken) { a.awoken = true; if (a.playOnAwake && a.clip != null) a.Play(); }
 		}
 		internal static void AwakeTree(GameObject g)
 		{

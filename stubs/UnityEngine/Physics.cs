@@ -15,7 +15,10 @@ namespace UnityEngine
 		internal virtual Vector3 Center { get { return Vector3.zero; } }
 		internal void Box(out Vector3 min, out Vector3 max)
 		{
-			Vector3 s = transform.localScale, a = new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)), c = Center, z = Size;
+			// A child's box grows with its parents' scales, as the player's magnet child does.
+			Vector3 a = Vector3.one, c = Center, z = Size;
+			for (Transform t = transform; t != null; t = t.parent)
+				a = new Vector3(a.x * Math.Abs(t.localScale.x), a.y * Math.Abs(t.localScale.y), a.z * Math.Abs(t.localScale.z));
 			Vector3 mid = transform.position + new Vector3(c.x * a.x, c.y * a.y, c.z * a.z), half = new Vector3(z.x * a.x, z.y * a.y, z.z * a.z) / 2;
 			min = mid - half;
 			max = mid + half;
