@@ -4,9 +4,10 @@ using System.Globalization;
 using System.IO;
 using UnityEngine;
 
-static class Program
+public static class Program
 {
-	static void Main()
+	// The build list and the scene provider, as the engine's player is set up (the tests set up the same way).
+	public static void Setup()
 	{
 		string[] build = new string[52];
 		build[0] = "_MainMenu";
@@ -16,6 +17,11 @@ static class Program
 		Host.BuildList = build;
 		string dir = Path.Combine(AppContext.BaseDirectory, "Scenes");
 		Host.SceneProvider = name => Path.Combine(dir, (name == "_MainMenu" || name == "L888" ? name : "Level") + ".txt");
+	}
+
+	static void Main()
+	{
+		Setup();
 		Host.LoadScene("_MainMenu");
 
 		string line;

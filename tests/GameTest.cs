@@ -24,8 +24,7 @@ public abstract class GameTest : IDisposable
 			.Where(f => !f.IsLiteral && !f.IsInitOnly);
 		if (statics == null)
 			statics = fields.ToDictionary(f => f, f => Copy(f.GetValue(null)));
-		Host.BuildList = new[] { "_MainMenu" }.Concat(Enumerable.Range(1, 50).Select(i => "L" + i.ToString("00"))).Concat(new[] { "L888" }).ToArray();
-		Host.SceneProvider = name => Path.Combine(AppContext.BaseDirectory, "Scenes", (name == "_MainMenu" || name == "L888" ? name : "Level") + ".txt");
+		Program.Setup();
 		Host.PrefsPath = prefs;
 		Restart();
 		Console.SetOut(log);
