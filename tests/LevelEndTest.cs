@@ -29,6 +29,7 @@ public class LevelEndTest : LevelTest
 		string total = (time + 3000).ToString();
 		Assert.Equal("New Best Score : " + total, T("txtTotalScore"));
 		Assert.Equal("", T("txtOldScore"));
+		Assert.False(Find<Renderer>("/_World/txtTutorial1").enabled);
 		Assert.Equal("1", Text("/_CamLevelEnd/AnchorStar/tmStars"));
 		Assert.Equal("1", EncryptedPlayerPrefs.GetString("starCash", ""));
 		Assert.Equal(1, EncryptedPlayerPrefs.GetInt("L01_jump", 0));
