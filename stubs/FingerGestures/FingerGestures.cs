@@ -10,7 +10,7 @@ public class FingerGestures : MonoBehaviour
 	public static event FingerDragBeginEventHandler OnFingerDragBegin;
 	public static event FingerDragMoveEventHandler OnFingerDragMove;
 	public static event FingerDragEndEventHandler OnFingerDragEnd;
-	public static float DragThreshold = 5f;
+	const float DragThreshold = 5f;
 	bool down, dragging;
 	Vector2 start, last;
 

@@ -8,8 +8,6 @@ namespace UnityEngine
 		public bool orthographic = true;
 		public float orthographicSize = 5, fieldOfView = 60, depth, nearClipPlane = 0.3f, farClipPlane = 1000;
 		public Rect rect = new Rect(0, 0, 1, 1);
-		public Color backgroundColor;
-		public int cullingMask = -1;
 		public static Camera main
 		{
 			get
@@ -27,13 +25,6 @@ namespace UnityEngine
 			float h = orthographicSize, w = h * aspect;
 			return new Vector3(r.x + (p.x - c.x + w) / (2 * w) * r.width, r.y + (p.y - c.y + h) / (2 * h) * r.height, p.z - c.z);
 		}
-		public Vector3 ScreenToWorldPoint(Vector3 s)
-		{
-			Rect r = pixelRect;
-			Vector3 c = transform.position;
-			float h = orthographicSize, w = h * aspect;
-			return new Vector3(c.x - w + (s.x - r.x) / r.width * 2 * w, c.y - h + (s.y - r.y) / r.height * 2 * h, c.z + s.z);
-		}
 	}
 
 	public class Renderer : Component
@@ -41,8 +32,6 @@ namespace UnityEngine
 		Material mat;
 		public bool enabled { get { return on; } set { on = value; } }
 		public Material material { get { return mat ?? (mat = new Material()); } set { mat = value; } }
-		public Material sharedMaterial { get { return material; } set { mat = value; } }
-		public bool isVisible { get { return on && gameObject.activeInHierarchy; } }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -75,7 +64,6 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1, pitch = 1;
 		public bool loop, mute, playOnAwake = true;
 		bool playing;
 		internal bool awoken;
@@ -103,7 +91,6 @@ namespace UnityEngine
 	{
 		public Texture texture;
 		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-		public Rect pixelInset;
 	}
 
 	public static class GUI
@@ -111,7 +98,6 @@ namespace UnityEngine
 		public static int depth;
 		public static Color color = Color.white;
 		public static bool Button(Rect position, string text) { return false; }
-		public static void Label(Rect position, string text) { }
 		public static void DrawTexture(Rect position, Texture image) { }
 		public static string TextField(Rect position, string text, int maxLength) { return text; }
 	}

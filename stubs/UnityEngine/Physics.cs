@@ -40,11 +40,6 @@ namespace UnityEngine
 		internal override Vector3 Center { get { return center; } }
 	}
 
-	public class Rigidbody : Component
-	{
-		public bool isKinematic, useGravity = true;
-	}
-
 	public struct RaycastHit
 	{
 		public Vector3 point, normal;
@@ -62,7 +57,7 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = -5, AllLayers = -1;
+		public const int DefaultRaycastLayers = -5;
 		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 		internal static void Clear() { touching.Clear(); }
 		static IEnumerable<Collider> Live()

@@ -31,7 +31,6 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get; internal set; }
 		public static bool GetKey(KeyCode k) { return keys.Contains(k); }
 		public static bool GetKeyDown(KeyCode k) { return keys.Contains(k); }
-		public static bool GetKeyUp(KeyCode k) { return false; }
 		public static bool GetMouseButton(int b) { return b == 0 && mouse; }
 		public static bool GetMouseButtonDown(int b) { return b == 0 && mouse && !mouseWas; }
 		public static bool GetMouseButtonUp(int b) { return b == 0 && !mouse && mouseWas; }
@@ -54,7 +53,7 @@ namespace UnityEngine
 
 	public static class SleepTimeout
 	{
-		public const int NeverSleep = -1, SystemSetting = -2;
+		public const int SystemSetting = -2;
 	}
 
 	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, OSXWebPlayer, OSXDashboardPlayer, WindowsWebPlayer, WindowsEditor = 7, IPhonePlayer, Android = 11 }
@@ -74,7 +73,6 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
 		public static int targetFrameRate = -1;
-		public static bool isEditor { get { return false; } }
 		public static void LoadLevel(string name) { Host.pendingLevel = name; }
 		public static void LoadLevel(int index) { Host.pendingLevel = Host.BuildList[index]; }
 		public static void Quit()
@@ -89,10 +87,8 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void LogWarning(object message) { Console.WriteLine(message); }
 		public static void LogError(object message) { Console.WriteLine(message); }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 	}
 
 	public static class Resources
@@ -151,7 +147,6 @@ namespace UnityEngine
 		public static float GetFloat(string key, float def = 0) { return float.TryParse(GetString(key, null), NumberStyles.Float, CultureInfo.InvariantCulture, out float v) ? v : def; }
 		public static void SetFloat(string key, float value) { Put(key, value.ToString("R", CultureInfo.InvariantCulture)); }
 		public static bool HasKey(string key) { return P.ContainsKey(key); }
-		public static void DeleteKey(string key) { P.Remove(key); Save(); }
 		public static void DeleteAll() { P.Clear(); Save(); }
 	}
 

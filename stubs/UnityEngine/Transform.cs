@@ -21,9 +21,7 @@ namespace UnityEngine
 		}
 		public Vector3 localScale { get { return ls; } set { ls = value; } }
 		public Vector3 eulerAngles { get { return le; } set { le = Wrap(value); } }
-		public Vector3 localEulerAngles { get { return le; } set { le = Wrap(value); } }
 		public Quaternion rotation { get { return Quaternion.Euler(le); } set { le = Wrap(value.euler); } }
-		public Quaternion localRotation { get { return rotation; } set { rotation = value; } }
 		public Vector3 forward { get { return Turn(le, Vector3.forward); } }
 		public Vector3 right { get { return Turn(le, Vector3.right); } }
 
@@ -40,8 +38,6 @@ namespace UnityEngine
 			}
 		}
 		public Transform root { get { Transform t = this; while (t.up != null) t = t.up; return t; } }
-		public int childCount { get { return kids.Count; } }
-		public Transform GetChild(int i) { return kids[i]; }
 		public IEnumerator GetEnumerator() { return kids.ToArray().GetEnumerator(); }
 		public Transform Find(string path)
 		{
@@ -50,7 +46,6 @@ namespace UnityEngine
 				if ((t = t.kids.Find(k => k.name == part)) == null) return null;
 			return t;
 		}
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.up) if (t == p) return true; return false; }
 		internal IEnumerable<Transform> Tree()
 		{
 			yield return this;

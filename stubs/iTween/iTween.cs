@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-	public enum EaseType { linear, easeInQuad, easeOutQuad, easeInOutQuad, easeInSine, easeOutSine, easeInOutSine, easeOutExpo }
+	public enum EaseType { linear, easeInOutQuad, easeOutSine, easeOutExpo }
 	public enum LoopType { none, loop, pingPong }
 
 	public static class Defaults
@@ -167,16 +167,12 @@ public class iTween : MonoBehaviour
 		}
 	}
 
-	public static float Ease(EaseType type, float t)
+	static float Ease(EaseType type, float t)
 	{
 		switch (type)
 		{
-			case EaseType.easeInQuad: return t * t;
-			case EaseType.easeOutQuad: return t * (2f - t);
 			case EaseType.easeInOutQuad: return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
-			case EaseType.easeInSine: return 1f - (float)Math.Cos(t * Math.PI / 2);
 			case EaseType.easeOutSine: return (float)Math.Sin(t * Math.PI / 2);
-			case EaseType.easeInOutSine: return (1f - (float)Math.Cos(t * Math.PI)) / 2f;
 			case EaseType.easeOutExpo: return t >= 1f ? 1f : 1f - (float)Math.Pow(2, -10 * t);
 			default: return t;
 		}

@@ -54,16 +54,16 @@ public class tk2dSprite : MonoBehaviour
 public class tk2dAnimatedSprite : tk2dSprite
 {
 	public delegate void AnimationCompleteDelegate(tk2dAnimatedSprite sprite, int clipId);
-	public static float ClipTime = 0.25f;
+	const float ClipTime = 0.25f;
 	public AnimationCompleteDelegate animationCompleteDelegate { get; set; }
-	public string CurrentClip { get; private set; }
+	string clip;
 	float left;
 
 	public void Play(string name)
 	{
-		if (name == CurrentClip && left > 0)
+		if (name == clip && left > 0)
 			return;
-		CurrentClip = name;
+		clip = name;
 		left = ClipTime;
 	}
 
