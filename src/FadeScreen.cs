@@ -37,7 +37,8 @@ public class FadeScreen : MonoBehaviour {
 	}
 	
 	void OnGUI() {
-		if (bFade) {
+		// OnGUI runs for several events a frame; the fade steps on the repaint only.
+		if (bFade && Event.current.type == EventType.Repaint) {
 			// fadeDir -1 fades toward clear and 1 toward opaque; at fadeSpeed 2 a full fade takes
 			// 0.5 seconds.
 			alpha += fadeDir * fadeSpeed * Time.deltaTime;

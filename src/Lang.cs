@@ -12,12 +12,13 @@ class Lang: MonoBehaviour {
 	    GOAL = 2,
 	    BEST = 3,
 	    NEW_BEST = 4,	
-	    NEW_BEST_SCORE = 5,
-	    RATE_FLUBBY = 6,
-	    RATE_FLUBBY_SPIEL = 7,
-	    FEEDBACK = 8,
-	    FEEDBACK_TELL = 9,
-	    END_TXT = 10
+	    BEST_SCORE = 5,
+	    NEW_BEST_SCORE = 6,
+	    RATE_FLUBBY = 7,
+	    RATE_FLUBBY_SPIEL = 8,
+	    FEEDBACK = 9,
+	    FEEDBACK_TELL = 10,
+	    END_TXT = 11
     }
     
     /// <summary>

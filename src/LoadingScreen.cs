@@ -49,9 +49,6 @@ public class LoadingScreen : MonoBehaviour {
 			instance.guiTexture.enabled = true;
 			Application.LoadLevel(index);
 			
-			//Lastly, we hide the background since we are loaded and ready
-			instance.guiTexture.enabled = false;
-			
 		}
 		
 		//This function loads a scene by name
@@ -62,6 +59,11 @@ public class LoadingScreen : MonoBehaviour {
 			
 			instance.guiTexture.enabled = true;
 			Application.LoadLevel(name);
+		}
+		
+		//Lastly, we hide the background since we are loaded and ready
+		
+		void OnLevelWasLoaded (int level){
 			instance.guiTexture.enabled = false;
 		}
 		

@@ -130,6 +130,8 @@ public class Player : MonoBehaviour
         jumpArrayY = new float[maxArc];
 		
 		if(!bAI){
+			if(goArcs != null)
+				foreach (GameObject g in goArcs) Destroy(g);
 	        goArcs = new GameObject[maxArc];
 	        for (int i=0; i<maxArc; i++)
 	        {
@@ -921,7 +923,7 @@ public class Player : MonoBehaviour
     {
         for (int i = 0; i < maxArc; i++)
         {
-            if(goArcs[i] != null)
+            if(goArcs != null && goArcs[i] != null)
             goArcs[i].renderer.enabled = false;
         }
     }

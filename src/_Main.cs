@@ -155,14 +155,16 @@ public class _Main : MonoBehaviour
 
     bool bNewScore = false;
 
-    void OnApplicationFocus()
+    void OnApplicationFocus(bool focus)
     {
-        Log.init();
+        if (focus)
+            Log.init();
     }
 
-    void OnApplicationPause()
+    void OnApplicationPause(bool pause)
     {
-        Log.EndSession();
+        if (pause)
+            Log.EndSession();
     }
 
     void OnApplicationQuit()
@@ -873,9 +875,9 @@ public class _Main : MonoBehaviour
             case "butMusicOff":
                 bMusic = !bMusic;
                 UpdateMusic();
-                if (bMusic)
+                if (bMusic && musicInGame != null)
                     musicInGame.Play();
-                else
+                else if (musicInGame != null)
                     musicInGame.Stop();
 
                 SoundManger.PlaySound(SoundManger.AC_BUB);
@@ -925,6 +927,7 @@ public class _Main : MonoBehaviour
                 holderStats.SetActiveRecursively(true);
                 curPlayer.bReady = true;
                 curState = MainState.STATE_GAME_PLAYING;
+                StartTime = Time.timeSinceLevelLoad;
                 break;
             case "butResume":
                 Log.logEvent(strCurLevel + " - Resume", false);
@@ -1971,6 +1974,9 @@ public class _Main : MonoBehaviour
 
     void OnDestroy()
     {
+        FingerGestures.OnFingerDragBegin -= OnDragBegin;
+        FingerGestures.OnFingerDragMove -= OnDragMove;
+        FingerGestures.OnFingerDragEnd -= OnDragEnd;
     }
 
     void UnTick()

@@ -31,14 +31,16 @@ public class _Menu : MonoBehaviour
 
 	private bool bDebug;
 
-	void OnApplicationFocus()
+	void OnApplicationFocus(bool focus)
 	{
-		Log.init();	
+		if (focus)
+			Log.init();	
 	}
 
-	void OnApplicationPause()
+	void OnApplicationPause(bool pause)
 	{
-		Log.EndSession();
+		if (pause)
+			Log.EndSession();
 	}
 
 	void OnApplicationQuit()

@@ -132,13 +132,22 @@ public class LevelStartTest : GameTest
 		Assert.Equal(0, IAP.tmpStarCash);
 		Assert.Null(GameObject.Find(PU + "butPowerUpPlay"));
 		Assert.Equal(_Global.IAP_GUIDE, Objects("pfArc(Clone)").Count());
+		// A computer-controlled player takes the power-ups without a guide of its own.
+		Player ai = Object.Instantiate(Blob());
+		ai.bAI = true;
+		ai.UpdatePowerUp();
+		Assert.Equal(_Global.IAP_GUIDE, Objects("pfArc(Clone)").Count());
 		Assert.Equal(_Global.IAP_MAGNET, Find<CharacterController>("_Flubber_/pfMagnet(Clone)").radius);
 		Assert.True(_Global.bStick && _Global.bInvincible && _Global.bPan);
 		Assert.False(Blob().bReady);
 		Assert.Null(GameObject.Find("butPause"));
 		Assert.Null(GameObject.Find("holderStats"));
+		Host.Wait(1);
 		Tap("/_CamHud/HudMenu/hudHolder/butPanResume");
 		Assert.True(Blob().bReady);
+		// The clock starts when play does, not at the level's load.
+		Host.Step();
+		Assert.True(float.Parse(Text("/_CamHud/HudMenu/holderStats/tmTime"), System.Globalization.CultureInfo.InvariantCulture) < 0.1f);
 		Assert.NotNull(GameObject.Find("butPause"));
 
 		// The next level starts with every power-up off again.

@@ -136,6 +136,7 @@ public class PartsTest : GameTest
 		Assert.True(two == null);
 		Assert.False(go.guiTexture.enabled);
 		LoadingScreen.Load(3);
+		Assert.True(go.guiTexture.enabled);
 		Host.Step();
 		Assert.Equal("L03", Application.loadedLevelName);
 		LoadingScreen.Load("L888");

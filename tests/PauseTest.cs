@@ -64,6 +64,8 @@ public class PauseTest : LevelTest
 		Assert.NotNull(GameObject.Find("/_CamPowerUp"));
 		Assert.Equal(0, P().nJumps);
 		Assert.NotSame(p, P());
+		// Only the new level's script listens to the drags.
+		Assert.Single(((System.Delegate)typeof(FingerGestures).GetField("OnFingerDragBegin", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).GetInvocationList());
 		Tap("butPowerUpPlay");
 		Pauses(1, "butLevel");
 		Assert.Equal("_MainMenu", Application.loadedLevelName);

@@ -26,5 +26,7 @@ public class TextTest : GameTest
 		tk2dTextMesh tm = Mesh();
 		Lang.setText(tm, Lang.TXT.LOADING);
 		Assert.Equal("Loading...", tm.Shown);
+		Lang.setText(tm, Lang.TXT.NEW_BEST_SCORE);
+		Assert.Equal("New Best Score", tm.Shown);
 	}
 }

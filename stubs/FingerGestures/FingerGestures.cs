@@ -1,5 +1,4 @@
 // Stand-in for the FingerGestures plug-in: one-finger drag events read from Input (mouse button 0 and mousePosition).
-using System;
 using UnityEngine;
 
 public class FingerGestures : MonoBehaviour
@@ -30,7 +29,6 @@ public class FingerGestures : MonoBehaviour
 				if ((p - start).magnitude >= DragThreshold)
 				{
 					dragging = true;
-					Prune();
 					if (OnFingerDragBegin != null)
 						OnFingerDragBegin(0, p, start);
 				}
@@ -39,7 +37,6 @@ public class FingerGestures : MonoBehaviour
 			{
 				Vector2 d = p - last;
 				last = p;
-				Prune();
 				if (OnFingerDragMove != null)
 					OnFingerDragMove(0, p, d);
 			}
@@ -48,32 +45,8 @@ public class FingerGestures : MonoBehaviour
 		{
 			bool was = dragging;
 			down = dragging = false;
-			Prune();
 			if (was && OnFingerDragEnd != null)
 				OnFingerDragEnd(0, p);
 		}
-	}
-
-	// Drops handlers of destroyed behaviours (a level's script left subscribed by a scene load).
-	static void Prune()
-	{
-		if (OnFingerDragBegin != null)
-			foreach (FingerDragBeginEventHandler h in OnFingerDragBegin.GetInvocationList())
-				if (Dead(h))
-					OnFingerDragBegin -= h;
-		if (OnFingerDragMove != null)
-			foreach (FingerDragMoveEventHandler h in OnFingerDragMove.GetInvocationList())
-				if (Dead(h))
-					OnFingerDragMove -= h;
-		if (OnFingerDragEnd != null)
-			foreach (FingerDragEndEventHandler h in OnFingerDragEnd.GetInvocationList())
-				if (Dead(h))
-					OnFingerDragEnd -= h;
-	}
-
-	static bool Dead(Delegate h)
-	{
-		UnityEngine.Object o = h.Target as UnityEngine.Object;
-		return !ReferenceEquals(o, null) && o == null;
 	}
 }

@@ -93,6 +93,15 @@ namespace UnityEngine
 		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
 	}
 
+	// The host calls OnGUI once a frame, as the repaint event.
+	public class Event
+	{
+		public static Event current = new Event();
+		public EventType type = EventType.Repaint;
+	}
+
+	public enum EventType { Repaint }
+
 	public static class GUI
 	{
 		public static int depth;

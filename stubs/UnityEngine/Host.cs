@@ -53,6 +53,7 @@ namespace UnityEngine
 			Application.loadedLevel = Array.IndexOf(BuildList, name);
 			Time.timeSinceLevelLoad = 0;
 			foreach (GameObject g in roots) Engine.AwakeTree(g);
+			Engine.Each(b => Engine.Send(b, "OnLevelWasLoaded", Application.loadedLevel, true));
 		}
 
 		public static void Step(float dt = 1f / 60f)
