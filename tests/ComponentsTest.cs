@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 10, item 9: the scene components, run by the host.
+// The scene components, run by the host.
 public class ComponentsTest : GameTest
 {
 	static T Add<T>(string name, float x = 0, float y = 0) where T : Component

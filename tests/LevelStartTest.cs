@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 9, items 4-7: level start, power-ups, shop, jumping.
+// Level start, power-ups, shop, jumping.
 public class LevelStartTest : GameTest
 {
 	const string PU = "/_CamPowerUp/", IAPs = PU + "IAPHolder/butiap";

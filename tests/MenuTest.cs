@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 9, items 1-3: main menu start-up, main-menu buttons, level menu.
+// Main menu start-up, main-menu buttons, level menu.
 public class MenuTest : GameTest
 {
 	static _Menu Menu()

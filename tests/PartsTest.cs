@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 10, items 2-8 and 10: share text, device setup, ads, analytics, loading, fade, sounds, debug keys.
+// Share text, device setup, ads, analytics, loading, fade, sounds, debug keys.
 public class PartsTest : GameTest
 {
 	// The lines appear in the log in this order; the log is then cleared.
