@@ -41,7 +41,7 @@ public static class Program
 		}
 	}
 
-	static float F(string s)
+	static float Float(string s)
 	{
 		return float.Parse(s, CultureInfo.InvariantCulture);
 	}
@@ -61,14 +61,14 @@ public static class Program
 			Host.Step();
 		}
 		else if (a[0] == "drag" && a.Length == 5)
-			Host.Drag(new Vector2(F(a[1]), F(a[2])), new Vector2(F(a[3]), F(a[4])));
+			Host.Drag(new Vector2(Float(a[1]), Float(a[2])), new Vector2(Float(a[3]), Float(a[4])));
 		else if (a[0] == "key" && a.Length == 2 && Enum.TryParse(a[1], out k))
 		{
 			Host.Key(k);
 			Host.Step();
 		}
 		else if (a[0] == "wait" && a.Length == 2)
-			Host.Wait(F(a[1]));
+			Host.Wait(Float(a[1]));
 		else if (a[0] == "show" && a.Length == 1)
 			Show();
 		else

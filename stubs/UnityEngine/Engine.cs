@@ -96,7 +96,7 @@ namespace UnityEngine
 				foreach (Transform t in tree)
 					foreach (MonoBehaviour b in t.gameObject.comps.OfType<MonoBehaviour>().ToArray())
 						if (b.awoken) Send(b, "OnDestroy");
-				if (g.transform.up != null) g.transform.up.kids.Remove(g.transform);
+				if (g.transform.parentTransform != null) g.transform.parentTransform.kids.Remove(g.transform);
 				foreach (Transform t in tree) { Mark(t.gameObject); objects.Remove(t.gameObject); }
 			}
 			else if (o is Component c && !(c is Transform))
@@ -141,7 +141,7 @@ namespace UnityEngine
 			g.transform.lp = t.lp;
 			g.transform.ls = t.ls;
 			g.transform.le = t.le;
-			if (parent != null) { g.transform.up = parent; parent.kids.Add(g.transform); }
+			if (parent != null) { g.transform.parentTransform = parent; parent.kids.Add(g.transform); }
 			foreach (Component c in o.comps.Skip(1).ToArray())
 			{
 				Component n = (Component)Activator.CreateInstance(c.GetType(), true);
@@ -188,13 +188,13 @@ namespace UnityEngine
 		{
 			bool rooted = path.StartsWith("/");
 			string[] parts = path.Trim('/').Split('/');
-			foreach (GameObject r in objects.Where(g => g.transform.up == null).ToArray())
+			foreach (GameObject r in objects.Where(g => g.transform.parentTransform == null).ToArray())
 				foreach (Transform t in r.transform.Tree())
 				{
 					if (t.name != parts[parts.Length - 1] || !t.gameObject.activeInHierarchy) continue;
 					Transform p = t;
 					int i = parts.Length - 1;
-					while (i >= 0 && p != null && p.name == parts[i]) { p = p.up; i--; }
+					while (i >= 0 && p != null && p.name == parts[i]) { p = p.parentTransform; i--; }
 					if (i < 0 && (!rooted || p == null)) return t.gameObject;
 				}
 			return null;
@@ -213,7 +213,7 @@ namespace UnityEngine
 				int cut = p.LastIndexOf('/');
 				g = new GameObject(p.Substring(cut + 1), asset);
 				if (cut < 0) roots.Add(g);
-				else { g.transform.up = get(p.Substring(0, cut)).transform; g.transform.up.kids.Add(g.transform); }
+				else { g.transform.parentTransform = get(p.Substring(0, cut)).transform; g.transform.parentTransform.kids.Add(g.transform); }
 				return made[p] = g;
 			};
 			foreach (string raw in File.ReadAllLines(file))
@@ -277,7 +277,7 @@ namespace UnityEngine
 			}
 			throw new Exception(c.GetType().Name + " has no field " + name);
 		}
-		static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+		static float Float(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 		static object Value(string s, Type t, Func<string, GameObject> lookup)
 		{
 			if (s.StartsWith("/") && lookup != null)
@@ -291,9 +291,9 @@ namespace UnityEngine
 				return o is GameObject g && typeof(Component).IsAssignableFrom(t) ? g.GetComponent(t) : o;
 			}
 			string[] n = s.Split(',');
-			if (t == typeof(Vector3) || t == typeof(Vector2)) { Vector3 v = new Vector3(F(n[0]), F(n[1]), n.Length > 2 ? F(n[2]) : 0); return t == typeof(Vector2) ? (object)(Vector2)v : v; }
-			if (t == typeof(Color)) return new Color(F(n[0]), F(n[1]), F(n[2]), n.Length > 3 ? F(n[3]) : 1);
-			if (t == typeof(Rect)) return new Rect(F(n[0]), F(n[1]), F(n[2]), F(n[3]));
+			if (t == typeof(Vector3) || t == typeof(Vector2)) { Vector3 v = new Vector3(Float(n[0]), Float(n[1]), n.Length > 2 ? Float(n[2]) : 0); return t == typeof(Vector2) ? (object)(Vector2)v : v; }
+			if (t == typeof(Color)) return new Color(Float(n[0]), Float(n[1]), Float(n[2]), n.Length > 3 ? Float(n[3]) : 1);
+			if (t == typeof(Rect)) return new Rect(Float(n[0]), Float(n[1]), Float(n[2]), Float(n[3]));
 			if (t.IsEnum) return Enum.Parse(t, s, true);
 			if (t.IsArray)
 			{

@@ -46,7 +46,7 @@ namespace UnityEngine
 
 		public static void LoadScene(string name)
 		{
-			foreach (GameObject g in Engine.objects.Where(g => g.transform.up == null && !g.keep).ToArray()) Engine.Kill(g);
+			foreach (GameObject g in Engine.objects.Where(g => g.transform.parentTransform == null && !g.keep).ToArray()) Engine.Kill(g);
 			string file = SceneProvider?.Invoke(name) ?? throw new Exception("no scene " + name);
 			List<GameObject> roots = Engine.Parse(file, false);
 			Application.loadedLevelName = name;

@@ -16,10 +16,10 @@ namespace UnityEngine
 		internal void Box(out Vector3 min, out Vector3 max)
 		{
 			// A child's box grows with its parents' scales, as the player's magnet child does.
-			Vector3 a = Vector3.one, c = Center, z = Size;
+			Vector3 scale = Vector3.one, center = Center, size = Size;
 			for (Transform t = transform; t != null; t = t.parent)
-				a = new Vector3(a.x * Math.Abs(t.localScale.x), a.y * Math.Abs(t.localScale.y), a.z * Math.Abs(t.localScale.z));
-			Vector3 mid = transform.position + new Vector3(c.x * a.x, c.y * a.y, c.z * a.z), half = new Vector3(z.x * a.x, z.y * a.y, z.z * a.z) / 2;
+				scale = new Vector3(scale.x * Math.Abs(t.localScale.x), scale.y * Math.Abs(t.localScale.y), scale.z * Math.Abs(t.localScale.z));
+			Vector3 mid = transform.position + new Vector3(center.x * scale.x, center.y * scale.y, center.z * scale.z), half = new Vector3(size.x * scale.x, size.y * scale.y, size.z * scale.z) / 2;
 			min = mid - half;
 			max = mid + half;
 		}

@@ -137,17 +137,17 @@ namespace UnityEngine
 				}
 		}
 		static bool loaded;
-		static Dictionary<string, string> P { get { if (!loaded) { loaded = true; Read(); } return prefs; } }
+		static Dictionary<string, string> Entries { get { if (!loaded) { loaded = true; Read(); } return prefs; } }
 		public static void Save() { loaded = true; File.WriteAllLines(Host.PrefsPath, prefs.Select(kv => Esc(kv.Key) + "\t" + Esc(kv.Value))); }
-		static void Put(string key, string value) { P[key] = value; Save(); }
-		public static string GetString(string key, string def = "") { return P.TryGetValue(key, out string v) ? v : def; }
+		static void Put(string key, string value) { Entries[key] = value; Save(); }
+		public static string GetString(string key, string def = "") { return Entries.TryGetValue(key, out string v) ? v : def; }
 		public static void SetString(string key, string value) { Put(key, value); }
 		public static int GetInt(string key, int def = 0) { return int.TryParse(GetString(key, null), NumberStyles.Integer, CultureInfo.InvariantCulture, out int v) ? v : def; }
 		public static void SetInt(string key, int value) { Put(key, value.ToString(CultureInfo.InvariantCulture)); }
 		public static float GetFloat(string key, float def = 0) { return float.TryParse(GetString(key, null), NumberStyles.Float, CultureInfo.InvariantCulture, out float v) ? v : def; }
 		public static void SetFloat(string key, float value) { Put(key, value.ToString("R", CultureInfo.InvariantCulture)); }
-		public static bool HasKey(string key) { return P.ContainsKey(key); }
-		public static void DeleteAll() { P.Clear(); Save(); }
+		public static bool HasKey(string key) { return Entries.ContainsKey(key); }
+		public static void DeleteAll() { Entries.Clear(); Save(); }
 	}
 
 	public struct LayerMask

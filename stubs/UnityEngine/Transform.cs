@@ -10,14 +10,14 @@ namespace UnityEngine
 	public class Transform : Component, IEnumerable
 	{
 		internal Vector3 lp, ls = Vector3.one, le;
-		internal Transform up;
+		internal Transform parentTransform;
 		internal List<Transform> kids = new List<Transform>();
 
 		public Vector3 localPosition { get { return lp; } set { lp = value; } }
 		public Vector3 position
 		{
-			get { return up == null ? lp : up.position + lp; }
-			set { lp = up == null ? value : value - up.position; }
+			get { return parentTransform == null ? lp : parentTransform.position + lp; }
+			set { lp = parentTransform == null ? value : value - parentTransform.position; }
 		}
 		public Vector3 localScale { get { return ls; } set { ls = value; } }
 		public Vector3 eulerAngles { get { return le; } set { le = Wrap(value); } }
@@ -27,17 +27,17 @@ namespace UnityEngine
 
 		public Transform parent
 		{
-			get { return up; }
+			get { return parentTransform; }
 			set
 			{
 				Vector3 w = position;
-				if (up != null) up.kids.Remove(this);
-				up = value;
+				if (parentTransform != null) parentTransform.kids.Remove(this);
+				parentTransform = value;
 				if (value != null) value.kids.Add(this);
 				position = w;
 			}
 		}
-		public Transform root { get { Transform t = this; while (t.up != null) t = t.up; return t; } }
+		public Transform root { get { Transform t = this; while (t.parentTransform != null) t = t.parentTransform; return t; } }
 		public IEnumerator GetEnumerator() { return kids.ToArray().GetEnumerator(); }
 		public Transform Find(string path)
 		{
