@@ -1,4 +1,4 @@
-// Shared by the service stand-ins below: prints one line per call, as service.call(arguments).
+// Shared by the service stand-ins: prints one line per call, as service.call(arguments).
 using System.Collections.Generic;
 using System.Linq;
 
