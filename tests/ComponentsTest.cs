@@ -234,15 +234,15 @@ public class ComponentsTest : GameTest
 	public void UpdateFPSShowsAverageAndColour()
 	{
 		GUIText txt = Add<GUIText>("fps");
-		foreach (var c in new[] { (0.0625f, 1, "16.00 FPS", Color.yellow), (0.125f, 4, "8.00 FPS", Color.red), (0.03125f, 16, "32.00 FPS", Color.green) })
+		foreach ((float dt, int frames, string text, Color color) in new[] { (0.0625f, 1, "16.00 FPS", Color.yellow), (0.125f, 4, "8.00 FPS", Color.red), (0.03125f, 16, "32.00 FPS", Color.green) })
 		{
-			for (int i = 0; i < c.Item2; i++)
+			for (int i = 0; i < frames; i++)
 			{
-				Host.Step(c.Item1);
+				Host.Step(dt);
 				Utils.UpdateFPS(txt.gameObject);
 			}
-			Assert.Equal(c.Item3, txt.text);
-			Assert.Equal(c.Item4, txt.material.color);
+			Assert.Equal(text, txt.text);
+			Assert.Equal(color, txt.material.color);
 		}
 	}
 }

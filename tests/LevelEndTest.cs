@@ -3,7 +3,7 @@ using Xunit;
 
 public class LevelEndTest : LevelTest
 {
-	static string T(string stat)
+	static string Stat(string stat)
 	{
 		return Text("/_CamLevelEnd/Stats/" + stat);
 	}
@@ -18,17 +18,17 @@ public class LevelEndTest : LevelTest
 		tk2dTextMesh hud = Find<tk2dTextMesh>("/_CamHud/HudMenu/holderStats/tmTime");
 		Exit();
 		float t = float.Parse(hud.Shown, System.Globalization.CultureInfo.InvariantCulture);
-		Assert.Equal("New Best\n" + hud.Shown.Replace('.', ':'), T("txtTime"));
-		Assert.Equal("New Best\n1", T("txtJumps"));
-		Assert.Equal("New Best\n1", T("txtStars"));
+		Assert.Equal("New Best\n" + hud.Shown.Replace('.', ':'), Stat("txtTime"));
+		Assert.Equal("New Best\n1", Stat("txtJumps"));
+		Assert.Equal("New Best\n1", Stat("txtStars"));
 		Assert.Equal("Goal: 2\nBest: 1", Text("/_CamLevelEnd/badgeHolder/badgeJumps/txtJumpsBadge"));
-		int time = int.Parse(T("txtTimeScore"));
+		int time = int.Parse(Stat("txtTimeScore"));
 		Assert.InRange(time, (5 - t) * 1000 + 990, (5 - t) * 1000 + 1010);
-		Assert.Equal("2000", T("txtJumpsScore"));
-		Assert.Equal("1000", T("txtStarsScore"));
+		Assert.Equal("2000", Stat("txtJumpsScore"));
+		Assert.Equal("1000", Stat("txtStarsScore"));
 		string total = (time + 3000).ToString();
-		Assert.Equal("New Best Score : " + total, T("txtTotalScore"));
-		Assert.Equal("", T("txtOldScore"));
+		Assert.Equal("New Best Score : " + total, Stat("txtTotalScore"));
+		Assert.Equal("", Stat("txtOldScore"));
 		Assert.False(Find<Renderer>("/_World/txtTutorial1").enabled);
 		Assert.Equal("1", Text("/_CamLevelEnd/AnchorStar/tmStars"));
 		Assert.Equal("1", EncryptedPlayerPrefs.GetString("starCash", ""));
@@ -50,16 +50,16 @@ public class LevelEndTest : LevelTest
 	{
 		Play();
 		Exit();
-		string best = T("txtTotalScore").Replace("New Best Score : ", "");
+		string best = Stat("txtTotalScore").Replace("New Best Score : ", "");
 		Play();
 		Host.Wait(1);
 		Jump(100, 100);
 		Exit();
-		Assert.Equal("1", T("txtJumps"));
-		Assert.Equal("0", T("txtStars"));
-		Assert.DoesNotContain("New Best", T("txtTime"));
-		Assert.Equal("Best Score : " + best, T("txtOldScore"));
-		Assert.Equal("Score : " + best, T("txtTotalScore"));
+		Assert.Equal("1", Stat("txtJumps"));
+		Assert.Equal("0", Stat("txtStars"));
+		Assert.DoesNotContain("New Best", Stat("txtTime"));
+		Assert.Equal("Best Score : " + best, Stat("txtOldScore"));
+		Assert.Equal("Score : " + best, Stat("txtTotalScore"));
 		Assert.Equal(1, EncryptedPlayerPrefs.GetFloat("totalJumps", 0));
 		Assert.Equal(2, EncryptedPlayerPrefs.GetInt("levelHighestPlayed", 0));
 	}
@@ -85,7 +85,7 @@ public class LevelEndTest : LevelTest
 		Assert.Null(GameObject.Find("holderStats"));
 		Assert.Equal("Flubby World\nv 1.3.12\n(C) 2012-2013 FenroVia Studios", Text("txtVersion"));
 		Host.Wait(0.5f);
-		Assert.Equal(Player.PlayerState.STATE_BREATH_STAND, P().curState);
+		Assert.Equal(Player.PlayerState.STATE_BREATH_STAND, Blob().curState);
 		Exit();
 		Assert.NotNull(GameObject.Find("/_CamMain"));
 		Assert.False(PlayerPrefs.HasKey("levelHighestPlayed"));

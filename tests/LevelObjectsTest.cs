@@ -175,6 +175,6 @@ public class LevelObjectsTest : LevelTest
 		Host.Wait(1.5f);
 		Assert.Contains("\"L01 - Dead - pfBuzzSaw\"", log.ToString());
 		Assert.Equal("Level 1", Text("/_CamPowerUp/badgeHolder/tmLevel"));
-		Assert.False(P().bReady);
+		Assert.False(Blob().bReady);
 	}
 }

@@ -4,7 +4,7 @@ using UnityEngine;
 // Shared by the level tests: enter a level as a player does, move its objects, jump, reach the exit.
 public abstract class LevelTest : GameTest
 {
-	protected static Player P()
+	protected static Player Blob()
 	{
 		return GameObject.Find("_Flubber_").GetComponent<Player>();
 	}
@@ -18,7 +18,7 @@ public abstract class LevelTest : GameTest
 			before();
 		Tap("butPowerUpPlay");
 		Host.Wait(0.5f);
-		return P();
+		return Blob();
 	}
 
 	protected static GameObject Put(string name, Vector3 at)
@@ -47,7 +47,7 @@ public abstract class LevelTest : GameTest
 	// The exit moved onto the player: fade-out, then the level-end screen until its buttons show (or the next scene).
 	protected static void Exit()
 	{
-		Put("pfExit", P().transform.position);
+		Put("pfExit", Blob().transform.position);
 		for (int i = 0; i < 1200 && GameObject.Find("butLeNext") == null && GameObject.Find("_Flubber_") != null; i++)
 			Host.Step();
 		Host.Step();

@@ -201,12 +201,12 @@ public class PartsTest : GameTest
 		Host.Step();
 		Assert.True(p.position.y > at.y + 2, "W");
 		Host.Wait(1);
-		foreach (var k in new[] { (KeyCode.A, -1f, 0f), (KeyCode.D, 1f, 0f), (KeyCode.S, 0f, -1f) })
+		foreach ((KeyCode key, float dx, float dy) in new[] { (KeyCode.A, -1f, 0f), (KeyCode.D, 1f, 0f), (KeyCode.S, 0f, -1f) })
 		{
 			at = p.position;
-			Host.Key(k.Item1);
+			Host.Key(key);
 			Host.Step();
-			Assert.True(Vector3.Distance(at + new Vector3(k.Item2, k.Item3) * 3, p.position) < 1, k.Item1.ToString());
+			Assert.True(Vector3.Distance(at + new Vector3(dx, dy) * 3, p.position) < 1, key.ToString());
 		}
 		Host.Wait(1);
 		float z = cam.transform.position.z;

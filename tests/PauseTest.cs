@@ -62,8 +62,8 @@ public class PauseTest : LevelTest
 		Pauses(1, "butRestart");
 		Assert.Equal("L01", Application.loadedLevelName);
 		Assert.NotNull(GameObject.Find("/_CamPowerUp"));
-		Assert.Equal(0, P().nJumps);
-		Assert.NotSame(p, P());
+		Assert.Equal(0, Blob().nJumps);
+		Assert.NotSame(p, Blob());
 		// Only the new level's script listens to the drags.
 		Assert.Single(((System.Delegate)typeof(FingerGestures).GetField("OnFingerDragBegin", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).GetInvocationList());
 		Tap("butPowerUpPlay");
