@@ -95,8 +95,7 @@ public class ComponentsTest : GameTest
 		b.setBouncyStars(star, 3, 8, 10, 10, 20, 45, 1);
 		b.DropStars();
 		Host.Wait(0.5f);
-		Vector3[] at = GameObject.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>()
-			.Where(g => g.name == "pfStar").Select(g => g.transform.position).OrderBy(p => p.x).ToArray();
+		Vector3[] at = Objects("pfStar").Select(g => g.transform.position).OrderBy(p => p.x).ToArray();
 		Assert.Equal(3, at.Length);
 		Vector3 prev = new Vector3(10, 10);
 		foreach (Vector3 p in at)

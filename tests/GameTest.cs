@@ -62,6 +62,22 @@ public abstract class GameTest : IDisposable
 		return go.GetComponent<T>();
 	}
 
+	// The active GameObjects of that name.
+	protected static IEnumerable<GameObject> Objects(string name)
+	{
+		return UnityEngine.Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>().Where(g => g.name == name);
+	}
+
+	protected static bool Visible(string path)
+	{
+		return GameObject.Find(path).renderer.enabled;
+	}
+
+	protected static Player Blob()
+	{
+		return Find<Player>("_Flubber_");
+	}
+
 	protected static string Text(string path)
 	{
 		return Find<tk2dTextMesh>(path).Shown;

@@ -8,16 +8,6 @@ public class LevelStartTest : GameTest
 {
 	const string PU = "/_CamPowerUp/", IAPs = PU + "IAPHolder/butiap";
 
-	static IEnumerable<GameObject> Objects(string name)
-	{
-		return Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>().Where(g => g.name == name);
-	}
-
-	static bool Visible(string path)
-	{
-		return GameObject.Find(path).renderer.enabled;
-	}
-
 	// A level with the saved star cash, its power-up holder shown (init hides it; the shop's Back shows it).
 	static void PowerUps(long cash)
 	{
@@ -30,11 +20,6 @@ public class LevelStartTest : GameTest
 	{
 		string[] names = { "Guide", "SuperGuide", "Magnet", "SuperMagnet", "Sticky", "Invincible", "Pan" };
 		Assert.Equal(on, names.Select(n => Visible(IAPs + n + "/tick")));
-	}
-
-	static Player Blob()
-	{
-		return Find<Player>("_Flubber_");
 	}
 
 	static void Mouse(bool down, float x, float y)

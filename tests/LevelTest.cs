@@ -4,11 +4,6 @@ using UnityEngine;
 // Shared by the level tests: enter a level as a player does, move its objects, jump, reach the exit.
 public abstract class LevelTest : GameTest
 {
-	protected static Player Blob()
-	{
-		return GameObject.Find("_Flubber_").GetComponent<Player>();
-	}
-
 	// Main menu, then the level; `before` runs on the power-up screen; Play; the player lands at (0,3).
 	protected static Player Play(string level = "L01", Action before = null)
 	{

@@ -3,11 +3,6 @@ using Xunit;
 
 public class PauseTest : LevelTest
 {
-	static bool Shown(string path)
-	{
-		return GameObject.Find(path).renderer.enabled;
-	}
-
 	[Fact]
 	public void PauseStopsTimeAndResumeRestoresIt()
 	{
@@ -46,8 +41,8 @@ public class PauseTest : LevelTest
 		Assert.False(SoundManger.bPlaySound);
 		Tap("butPowerUpPlay");
 		Tap("butPause");
-		Assert.True(Shown("butMusicOff") && !Shown("butMusic"));
-		Assert.True(Shown("butSoundfxOff") && !Shown("butSoundfx"));
+		Assert.True(Visible("butMusicOff") && !Visible("butMusic"));
+		Assert.True(Visible("butSoundfxOff") && !Visible("butSoundfx"));
 		// init hooks only the active buttons, so a touch there reaches butMusic (butMusicOff starts inactive).
 		Tap("butMusic");
 		Assert.True(music.isPlaying);
@@ -117,8 +112,8 @@ public class PauseTest : LevelTest
 			Pauses(n, "butLevel");
 			Assert.NotNull(GameObject.Find("/_CamMain"));
 			Tap("butPlay");
-			Assert.Equal(n > 10, !Shown("butLevel50/lock"));
-			Assert.Equal(n == 10, Shown("butLevel2/lock"));
+			Assert.Equal(n > 10, !Visible("butLevel50/lock"));
+			Assert.Equal(n == 10, Visible("butLevel2/lock"));
 		}
 	}
 

@@ -17,7 +17,7 @@ public class ProgressTest : LevelTest
 
 	static bool Locked(int level)
 	{
-		return GameObject.Find("butLevel" + level + "/lock").renderer.enabled;
+		return Visible("butLevel" + level + "/lock");
 	}
 
 	[Fact]
